@@ -60,7 +60,7 @@ namespace Com.HP.App.ExternalAppDataProxy
                     t["authorizedGroup"] = world;
 
                     IpcChannel ipcChannel = new IpcChannel(t, cprovider, provider);
-                    ChannelServices.RegisterChannel(ipcChannel, true);
+                    ChannelServices.RegisterChannel(ipcChannel, (object) ipcChannel is ISecurableChannel);
                 }
                 externalApplicationData = (ExternalApplicationData) Activator.GetObject(typeof (ExternalApplicationData), "ipc://KPipe/ExternalApplicationPipe");
 
