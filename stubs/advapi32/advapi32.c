@@ -44,7 +44,7 @@ int LookupAccountSid(const char *systemName, const unsigned char *sid, char *nam
     static const unsigned char world[12] = { 1, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0 };
     const char *worldName = "Everyone";
 
-    if (memcmp(sid, world, sizeof world) != 0)
+    if (GetLengthSid(sid) != sizeof world || memcmp(sid, world, sizeof world) != 0)
     {
         errno = 1332; /* ERROR_NONE_MAPPED */
         return 0;
