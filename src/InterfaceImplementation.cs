@@ -53,7 +53,6 @@ namespace Com.HP.App.ExternalAppDataProxy
                     provider.TypeFilterLevel = TypeFilterLevel.Low;
                     BinaryClientFormatterSinkProvider cprovider = new BinaryClientFormatterSinkProvider();
                     Hashtable t = new Hashtable();
-                    t["portName"] = "ToolboxFXPipe";
                     t["name"] = "ToolboxFXPipe";
                     SIDProcessor sid = new SIDProcessor();
                     String world = sid.NameOfWorldSid();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting.Channels;
 using Com.HP.App.ExternalAppDataProxy;
 using Xunit;
 
@@ -21,6 +22,7 @@ namespace Tests
             string error;
             Assert.Equal("BLANK", proxy.GetApplicationData("CN1", "SupplyLevels", out error));
             Assert.Equal("", error);
+            Assert.Null(((IChannelReceiver) ChannelServices.GetChannel("ToolboxFXPipe")).ChannelData);
 
             string devices = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(devices, "CN1"));
