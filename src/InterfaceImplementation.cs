@@ -102,7 +102,7 @@ namespace Com.HP.App.ExternalAppDataProxy
                 {
                     // Set the working set to minus one is defined as minus one. So this call purges our process working memory.
                     // Let Win32 decide what the values should be for this process.
-                    SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, minimumWorkingSetSize, maximumWorkingSetSize);
+                    SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, (IntPtr) minimumWorkingSetSize, (IntPtr) maximumWorkingSetSize);
                 }
 
             }
@@ -113,7 +113,7 @@ namespace Com.HP.App.ExternalAppDataProxy
         }
 
         [DllImport("kernel32.dll")]
-        static extern int SetProcessWorkingSetSize(IntPtr process, int minimumWorkingSetSize, int maximumWorkingSetSize);
+        static extern int SetProcessWorkingSetSize(IntPtr process, IntPtr minimumWorkingSetSize, IntPtr maximumWorkingSetSize);
 
     }
 }
