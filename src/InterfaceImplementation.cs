@@ -49,16 +49,16 @@ namespace Com.HP.App.ExternalAppDataProxy
 
                 if (alreadyExists == false)
                 {
-                    BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-                    provider.TypeFilterLevel = TypeFilterLevel.Low;
-                    BinaryClientFormatterSinkProvider cprovider = new BinaryClientFormatterSinkProvider();
-                    Hashtable t = new Hashtable();
-                    t["name"] = "ToolboxFXPipe";
+                    BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
+                    serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
+                    BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
+                    Hashtable properties = new Hashtable();
+                    properties["name"] = "ToolboxFXPipe";
                     SIDProcessor sid = new SIDProcessor();
                     String world = sid.NameOfWorldSid();
-                    t["authorizedGroup"] = world;
+                    properties["authorizedGroup"] = world;
 
-                    IpcChannel ipcChannel = new IpcChannel(t, cprovider, provider);
+                    IpcChannel ipcChannel = new IpcChannel(properties, clientProvider, serverProvider);
                     ChannelServices.RegisterChannel(ipcChannel, (object) ipcChannel is ISecurableChannel);
                 }
                 externalApplicationData = (ExternalApplicationData) Activator.GetObject(typeof (ExternalApplicationData), "ipc://KPipe/ExternalApplicationPipe");
